@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Voicebro
+{
+    /// <summary>
+    /// This is a marker attribute with no members, and nothing shown here reads it.
+    /// </summary>
+    public class ReadOnlyAttribute : PropertyAttribute { }
+}
