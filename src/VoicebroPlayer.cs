@@ -58,6 +58,7 @@ namespace Voicebro
                 // uuid from the one it had before.
                 uuid = Guid.NewGuid().ToString();
                 VoicebroClient.instance.uuid = uuid;
+                VoicebroClient.instance.username = username.ToString();
                 // The local user is added to the tracker only once, here. Update refreshes the
                 // client fields but never touches the tracker.
                 VoicebroClient.instance.PlayerTracker.Add(new PlayerTrackerEntry(username.ToString(), VoicebroClient.instance.uuid, 0f, gameObject, null, gameObject.transform.position, Time.time));
@@ -73,10 +74,10 @@ namespace Voicebro
                 //Set to visible if we are the local user:
                 if (isLocalVoiceActor == true)
                 {   //must match the code in "DelayedStart()", too:
-                    // These values are pushed again on every throttled tick, so they follow the
-                    // player after it moves or is renamed.
+                    // The position is pushed again on every throttled tick, so it follows the player;
+                    // the username is read back, so a rename set on the client sticks.
                     VoicebroClient.instance.myWorldPosition = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z);
-                    VoicebroClient.instance.username = username.ToString();
+                    username = VoicebroClient.instance.username.ToString();
                     VoicebroClient.instance.uuid = uuid.ToString();
 
                     //Set Username Label string:

@@ -68,13 +68,13 @@ public class VoicebroPlayerTests
 
         Frames(2);
         Assert.Equal("", player.UserLabel.text);
-        Assert.Equal("", client.username);
+        Assert.Equal("alice", client.username);
 
         Frames(1);
         Assert.Equal(player.uuid + "\n(alice)", player.UserLabel.text);
         Assert.Equal(new Color(1f, 1f, 1f), player.UserLabel.color);
 
-        player.username = "carol";
+        client.username = "carol";
         player.gameObject.transform.position = new Vector3(5f, 0f, -1f);
         Frames(3);
         Assert.Equal(player.uuid + "\n(carol)", player.UserLabel.text);
