@@ -100,15 +100,13 @@ namespace Voicebro
                     
                     int clampedAudioVolume_Left;
                     int clampedAudioVolume_Right;
-                    int clampInt;
                     
-                    clampInt = MeterLength; 
                     // The result is clamped to 0..MeterLength bars, so any peak of about 0.01 or
                     // more fills the meter and a silent clip shows no bars.
-                    clampedAudioVolume_Left = Mathf.Clamp(Mathf.RoundToInt(audioVolume*4/100),0,clampInt);
+                    clampedAudioVolume_Left = Mathf.Clamp(Mathf.RoundToInt(audioVolume*MeterLength/100),0,MeterLength);
                     // The right meter uses the same mono peak as the left, so both sides always
                     // show the same number of bars.
-                    clampedAudioVolume_Right = Mathf.Clamp(Mathf.RoundToInt(audioVolume*4/100),0,clampInt);
+                    clampedAudioVolume_Right = Mathf.Clamp(Mathf.RoundToInt(audioVolume*MeterLength/100),0,MeterLength);
                     string audioVolumeStr_Left = new string('(', clampedAudioVolume_Left);
                     string audioVolumeStr_Right = new string(')', clampedAudioVolume_Right);
 
