@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Voicebro
 {
     /// <summary>
-    /// This is a marker attribute with no members, and nothing shown here reads it.
+    /// This is a marker attribute with no members, and nothing in this project reads it.
     /// </summary>
     public class ReadOnlyAttribute : PropertyAttribute { }
 }

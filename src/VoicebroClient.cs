@@ -21,7 +21,7 @@ namespace Voicebro
     }
 
     /// <summary>
-    /// These values only name the networking modes; no selection logic is shown here.
+    /// These values only name the networking modes; nothing in this project selects between them.
     /// </summary>
     public enum StreamlinedNetworkingMode
     {
